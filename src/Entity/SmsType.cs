@@ -1,0 +1,11 @@
+namespace ElviMex.MagicCard.Entity
+{
+    /// <summary>
+    /// Sent by name as the SMS type.
+    /// </summary>
+    public enum SmsType
+    {
+        FORGETPASSWORD,
+        REGISTER
+    }
+}
