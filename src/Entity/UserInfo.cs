@@ -1,0 +1,11 @@
+namespace ElviMex.MagicCard.Entity
+{
+    /// <summary>
+    /// Reply of a phone login.
+    /// </summary>
+    public class UserInfo
+    {
+        public User User { get; set; }
+        public UserToken Token { get; set; }
+    }
+}
