@@ -3,6 +3,7 @@ using ElviMex.MagicCard.Client;
 using ElviMex.MagicCard.Entity;
 using ElviMex.MagicCard.Utility;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
 
 namespace ElviMex.MagicCard.Example
 {
@@ -34,7 +35,7 @@ namespace ElviMex.MagicCard.Example
         /// </summary>
         private static void Print<T>(string call, SResult<T> ret)
         {
-            Console.WriteLine("{0}: {1} {2} {3}", call, ret.Code, ret.Message, JsonConvert.SerializeObject(ret.Result));
+            Console.WriteLine("{0}: {1} {2} {3}", call, ret.Code, ret.Message, JsonConvert.SerializeObject(ret.Result, new StringEnumConverter()));
         }
     }
 }
