@@ -100,7 +100,7 @@ namespace ElviMex.MagicCard.Client
             // e.g. "/app/cardinfo" + "1500000000" + secret; only the action and time are signed,
             // not the other fields.
             data.SetValue("api_token", Utils.MD5(action + timestamp + _appsecret));
-            data.SetValue("req_lang", this._language.ToString().ToLower());
+            data.SetValue("req_lang", this._language.ToString().ToLowerInvariant());
             data.SetValue("client_os", this._clientos);
             data.SetValue("pkg_name", this._pkgname);
             // Appending "" turns the timestamp into its string form, the same text used inside the

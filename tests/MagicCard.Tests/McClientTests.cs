@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using CardService;
 using ElviMex.MagicCard.Client;
@@ -184,6 +185,16 @@ namespace ElviMex.MagicCard.Tests
             Assert.NotEqual("Done", _client.CardInfo(1).Message);
             _client.SetLanguage(Language.ENGLISH);
             Assert.Equal("Done", _client.CardInfo(1).Message);
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("tr-TR");
+            try
+            {
+                Assert.Equal("Done", _client.CardInfo(1).Message);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]
